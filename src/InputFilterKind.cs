@@ -1,0 +1,11 @@
+/// <summary>
+/// All is zero, so an unset filter reads as All.
+/// </summary>
+internal enum InputFilterKind
+{
+	All,
+	Device,
+	Pointer,
+	Keyboard,
+	GameControl
+}
