@@ -73,7 +73,7 @@ internal abstract class ChannelBase
         return null;
     }
 
-    protected void Dispatch(IntPtr handle, IntPair value)
+    protected void Dispatch(IntPtr handle, Int32Pair value)
     {
     }
 

@@ -1,4 +1,6 @@
 using System;
+using PacketHeader = NativeMethods2.PacketHeader;
+using NativeHandle = NativeInterop.NativeHandle;
 
 /// <summary>
 /// Low-level device source; as an IDisposable it must be disposed by whoever owns it.

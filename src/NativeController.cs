@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 using Rewired.Utils;
 using Rewired.Utils.Classes.Data;
 using Rewired.Utils.Attributes;
@@ -66,74 +67,191 @@ internal class NativeController : IDisposable
         FinishedSuccess
     }
     
+    private const uint GENERIC_READ = 0x80000000;
+
+    private const int FILE_SHARE_READ_WRITE = 3;
+
+    private const int OPEN_EXISTING = 3;
+
+    private const uint FILE_FLAG_OVERLAPPED = 0x40000000;
+
     private bool IsHandleValid
     {
-        get { return false; }
+        get { return _handle != IntPtr.Zero && _handle != NativeMethods2.InvalidHandle; }
     }
 
     public NativeController(string devicePath, int bufferSize, int productId)
     {
+        _devicePath = devicePath;
+        _bufferSize = bufferSize;
+        ProductId = productId;
+        _buffer = new NativeBuffer(bufferSize);
+        _callback = OnReadComplete;
+        _syncRoot = new object();
+        _flags = FILE_FLAG_OVERLAPPED;
+        _handle = NativeMethods2.InvalidHandle;
     }
 
+    /// <summary>
+    /// Opens the device when needed, starts a read when none is pending and lets finished reads
+    /// complete; on Success the report is in report.
+    /// </summary>
     public ReadStatus ParseReport(byte[] report)
     {
         ReadStatus status;
-        status = default(ReadStatus);
+        lock (_syncRoot)
+        {
+            if (_disposed || (!IsHandleValid && !TryOpen()))
+            {
+                return ReadStatus.CriticalError;
+            }
+            if (_operationState == OperationState.Idle && !TryBeginRead())
+            {
+                Cleanup();
+                return ReadStatus.CriticalError;
+            }
+            NativeMethods2.ComputeMask(0, true);
+            ProcessPendingResult();
+            status = GetResult();
+            if (status == ReadStatus.Success)
+            {
+                _buffer.CopyTo(report, _bytesRead);
+            }
+        }
         return status;
     }
 
+    /// <summary>
+    /// A read with a completion routine leaves the overlapped record's event handle to the caller,
+    /// so it carries this controller to OnReadComplete; the routine frees it.
+    /// </summary>
     private bool TryBeginRead()
     {
-        return false;
+        GCHandle self = GCHandle.Alloc(this);
+        ClearOverlapped();
+        _overlapped = new ScopedValue<NativeMethods2.OverlappedBuffer>(new NativeMethods2.OverlappedBuffer { EventHandle = GCHandle.ToIntPtr(self) });
+        _isReading = NativeMethods2.QueueOperation(_handle, _buffer.Pointer, (uint)_bufferSize, _overlapped.Pointer, _callback);
+        if (!_isReading)
+        {
+            _errorCode = Marshal.GetLastPInvokeError();
+            self.Free();
+            ClearOverlapped();
+            return false;
+        }
+        _operationState = OperationState.Waiting;
+        return true;
     }
 
     private void ProcessPendingResult()
     {
+        if (_operationState == OperationState.SuccessPending)
+        {
+            OnReadSuccess();
+        }
+        else if (_operationState == OperationState.ErrorPending)
+        {
+            OnReadError();
+        }
     }
 
     private ReadStatus GetResult()
     {
         ReadStatus status;
-        status = default(ReadStatus);
+        switch (_operationState)
+        {
+            case OperationState.Waiting:
+                status = ReadStatus.Waiting;
+                break;
+            case OperationState.FinishedSuccess:
+                status = ReadStatus.Success;
+                ResetState();
+                break;
+            case OperationState.FinishedError:
+                status = ReadStatus.Error;
+                ResetState();
+                break;
+            default:
+                status = ReadStatus.Idle;
+                break;
+        }
         return status;
     }
 
     private void ResetState()
     {
+        _operationState = OperationState.Idle;
     }
 
     private void CloseHandle()
     {
+        if (IsHandleValid)
+        {
+            NativeMethods2.ReleaseHandle(_handle);
+        }
+        _handle = NativeMethods2.InvalidHandle;
     }
 
     private void OnReadError()
     {
+        _operationState = OperationState.FinishedError;
+        ClearOverlapped();
     }
 
     private void OnReadSuccess()
     {
+        _readCount++;
+        _operationState = OperationState.FinishedSuccess;
+        ClearOverlapped();
     }
 
     private void ClearOverlapped()
     {
+        if (_overlapped != null)
+        {
+            _overlapped.Dispose();
+            _overlapped = null;
+        }
     }
 
     private void ReleaseBuffer()
     {
+        _buffer.Dispose();
     }
 
     private bool IsPending()
     {
-        return false;
+        return _isReading;
     }
 
     private bool TryOpen()
     {
-        return false;
+        NativeMethods2.HandleState security = new NativeMethods2.HandleState { ReferenceCount = Marshal.SizeOf<NativeMethods2.HandleState>() };
+        _handle = NativeMethods2.OpenFileHandle(_devicePath, GENERIC_READ, FILE_SHARE_READ_WRITE, ref security, OPEN_EXISTING, (int)_flags, 0);
+        if (!IsHandleValid)
+        {
+            _errorCode = Marshal.GetLastPInvokeError();
+            return false;
+        }
+        return true;
     }
 
+    /// <summary>
+    /// Cancels a pending read and waits, alertable, for its routine to run before the handle is
+    /// closed, since the routine still writes to this controller.
+    /// </summary>
     private void Cleanup()
     {
+        if (IsPending())
+        {
+            NativeMethods2.IsHandleOpen(_handle);
+            while (IsPending())
+            {
+                NativeMethods2.ComputeMask(10, true);
+            }
+        }
+        CloseHandle();
+        ClearOverlapped();
+        ResetState();
     }
 
     /// <summary>
@@ -143,17 +261,37 @@ internal class NativeController : IDisposable
     [MonoPInvokeCallback(typeof(NativeMethods2.CompletionCallback))]
     private static void OnReadComplete(int errorCode, int bytesTransferred, IntPtr overlapped)
     {
+        NativeMethods2.OverlappedBuffer record = Marshal.PtrToStructure<NativeMethods2.OverlappedBuffer>(overlapped);
+        GCHandle self = GCHandle.FromIntPtr(record.EventHandle);
+        NativeController controller = (NativeController)self.Target;
+        self.Free();
+        controller._isReading = false;
+        controller._errorCode = errorCode;
+        controller._bytesRead = bytesTransferred;
+        controller._operationState = errorCode == 0 ? OperationState.SuccessPending : OperationState.ErrorPending;
     }
 
     public void Dispose()
     {
+        OnStateChanged(true);
     }
 
     protected virtual void OnDisposing()
     {
+        Cleanup();
     }
 
     protected virtual void OnStateChanged(bool disposing)
     {
+        lock (_syncRoot)
+        {
+            if (_disposed) return;
+            _disposed = true;
+            if (disposing)
+            {
+                OnDisposing();
+            }
+            ReleaseBuffer();
+        }
     }
 }

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 internal static class NativeMethods2
 {
-    internal static readonly nint InvalidHandle;
+    internal static readonly nint InvalidHandle = -1;
 
     /// <summary>
     /// Reading this static struct yields a copy; a change only sticks when written through the
@@ -17,24 +17,28 @@ internal static class NativeMethods2
     /// the native side returned it and no exception is raised for a failure; callers have to test
     /// the result themselves.
     /// </summary>
+    [DllImport("kernel32", EntryPoint = "CloseHandle", SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     internal static extern bool ReleaseHandle(nint p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     internal static extern bool AssociateHandleWithPort(nint p0, nint p1);
 
+    [DllImport("kernel32", EntryPoint = "CancelIo", SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     internal static extern bool IsHandleOpen(nint p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     internal static extern nint CreatePort(nint p0, int p1, int p2, nint p3);
 
+    [DllImport("kernel32", EntryPoint = "CreateFileW", CharSet = CharSet.Unicode, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     internal static extern nint OpenFileHandle(string p0, uint p1, int p2, ref HandleState p3, int p4, int p5, int p6);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     internal static extern bool WaitForCompletion(nint p0, [Out] nint p1, uint p2, out uint p3, nint p4);
 
+    [DllImport("kernel32", EntryPoint = "ReadFileEx", SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     internal static extern bool QueueOperation(nint p0, [Out] nint p1, uint p2, nint p3, CompletionCallback p4);
 
@@ -53,6 +57,7 @@ internal static class NativeMethods2
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     internal static extern bool QueryFlag(nint p0, nint p1, out int p2, bool p3);
 
+    [DllImport("kernel32", EntryPoint = "SleepEx", SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     internal static extern uint ComputeMask(int p0, bool p1);
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Rewired.Utils.Attributes;
@@ -52,38 +53,101 @@ internal class NativeWindow : IDisposable
     [MethodImpl(MethodImplOptions.PreserveSig)]
     private static extern bool DestroyWindow(nint hWnd);
 
+    private const uint WM_CREATE = 0x0001;
+
+    private const uint WM_NCDESTROY = 0x0082;
+
+    /// <summary>
+    /// The parent that makes a window message-only.
+    /// </summary>
+    private const nint HWND_MESSAGE = -3;
+
+    /// <summary>
+    /// The live windows by handle, which is all the static window procedure gets.
+    /// </summary>
+    private static readonly Dictionary<nint, NativeWindow> s_windows = new Dictionary<nint, NativeWindow>();
+
+    private readonly bool _messageOnly;
+
     public nint Handle
     {
         get
         {
-            return 0;
+            return _handle;
         }
     }
 
     public void Dispose()
     {
+        Dispose(true);
     }
 
     protected virtual void OnDisposing()
     {
+        if (_handle != 0)
+        {
+            DestroyWindow(_handle);
+            _handle = 0;
+        }
+        if (_classAtom != 0)
+        {
+            UnregisterClass(_className, Marshal.GetHINSTANCE(typeof(NativeWindow).Module));
+        }
     }
 
     private void Dispose(bool disposing)
     {
+        if (_disposed) return;
+        _disposed = true;
+        OnDisposing();
     }
 
     public NativeWindow(string className, bool messageOnly, WndProc messageHandler)
     {
+        _className = className;
+        _messageOnly = messageOnly;
+        _messageHandler = messageHandler;
+        _wndProc = StaticWndProc;
+        nint instance = Marshal.GetHINSTANCE(typeof(NativeWindow).Module);
+        _classAtom = (ushort)RegisterWindowClass(className, instance);
+        if (_classAtom == 0)
+        {
+            throw new InvalidOperationException("Could not register window class " + className);
+        }
+        _handle = CreateNativeWindow(className, instance);
+        if (_handle == 0)
+        {
+            UnregisterClass(className, instance);
+            throw new InvalidOperationException("Could not create a window of class " + className);
+        }
     }
 
     private nint RegisterWindowClass(string className, nint instance)
     {
-        return 0;
+        NativeModuleInfo windowClass = new NativeModuleInfo
+        {
+            Buffer = Marshal.GetFunctionPointerForDelegate(_wndProc),
+            Pointer = instance,
+            Description = className
+        };
+        return RegisterClass(ref windowClass);
     }
 
+    /// <summary>
+    /// The window's GCHandle goes in as the creation parameter, so that StaticWndProc can find
+    /// the window in WM_CREATE, before CreateWindowEx has returned its handle.
+    /// </summary>
     private nint CreateNativeWindow(string className, nint instance)
     {
-        return 0;
+        GCHandle self = GCHandle.Alloc(this);
+        try
+        {
+            return CreateWindowEx(0, className, className, _windowStyle, 0, 0, 0, 0, _messageOnly ? HWND_MESSAGE : 0, 0, instance, GCHandle.ToIntPtr(self));
+        }
+        finally
+        {
+            self.Free();
+        }
     }
 
     /// <summary>
@@ -93,11 +157,29 @@ internal class NativeWindow : IDisposable
     [MonoPInvokeCallback(typeof(WndProc))]
     private static nint StaticWndProc(nint hWnd, uint msg, nint wParam, nint lParam)
     {
-        return 0;
+        NativeWindow window;
+        lock (s_windows)
+        {
+            if (msg == WM_CREATE)
+            {
+                // lParam points to the creation record, whose first field is the creation parameter.
+                window = (NativeWindow)GCHandle.FromIntPtr(Marshal.ReadIntPtr(lParam)).Target;
+                window._handle = hWnd;
+                s_windows[hWnd] = window;
+            }
+            else if (!s_windows.TryGetValue(hWnd, out window))
+            {
+                return DefWindowProc(hWnd, msg, wParam, lParam);
+            }
+            if (msg == WM_NCDESTROY) s_windows.Remove(hWnd);
+        }
+        WndProc handler = window._messageHandler;
+        return handler != null ? handler(hWnd, msg, wParam, lParam) : DefWindowProc(hWnd, msg, wParam, lParam);
     }
 
     public void SetMessageHandler(WndProc messageHandler)
     {
+        _messageHandler = messageHandler;
     }
 
     /// <summary>

@@ -1,11 +1,14 @@
+namespace Rewired
+{
 /// <summary>
 /// None is zero, so an unset backend field reads as None.
 /// </summary>
-internal enum InputBackend
+internal enum InputSource
 {
 	None,
 	RawInput,
 	DirectInput,
 	XInput,
 	ManualHID
+}
 }

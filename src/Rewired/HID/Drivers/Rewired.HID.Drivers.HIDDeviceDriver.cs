@@ -1,0 +1,6 @@
+namespace Rewired.HID.Drivers
+{
+	internal class HIDDeviceDriver
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Rewired.Platforms.Windows.RawInput
+{
+	internal enum DeviceType
+	{
+		Mouse,
+		Keyboard,
+		HID
+	}
+}
