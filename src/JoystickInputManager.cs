@@ -11,6 +11,11 @@ using Rewired.Utils.Classes.Utility;
 /// </summary>
 internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 {
+	/// <summary>
+	/// How often the attached devices are compared with those held, besides the system's events.
+	/// </summary>
+	private const double DeviceCheckIntervalSeconds = 2.0;
+
 	private IntPtr windowHandle;
 
 	private DeviceEnumerator deviceEnumerator;
@@ -61,15 +66,29 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 	{
 		get
 		{
-			return null;
+			return matcher;
 		}
 		set
 		{
+			matcher = value;
 		}
 	}
 
 	public JoystickInputManager(UpdateLoopSetting updateLoopSetting, IDeviceMatcher matcher, IntPtr windowHandle, Func<BridgedControllerHWInfo, HardwareJoystickMap_InputManager> getHardwareMap, Func<int> getNextId)
 	{
+		this.updateLoopSetting = updateLoopSetting;
+		this.matcher = matcher;
+		this.windowHandle = windowHandle;
+		this.getHardwareMap = getHardwareMap;
+		this.getNextId = getNextId;
+		devices = new List<JoystickDevice>();
+		deviceMatcher = new DeviceMatcher();
+		syncRoot = new object();
+		inputDataUpdateDelegate = UpdateControllerData;
+		deviceCheckTimer = new TimerRealTime();
+		deviceSession = new DeviceSession();
+		enumerationTask = new LazyTask<List<JoystickRecord>>(EnumerateDevices);
+		deviceChangeTask = new LazyTask<bool>(() => HaveDevicesChanged(GetDeviceRecords()));
 	}
 
 	[CustomObfuscation(rename = false)]
@@ -77,7 +96,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 	{
 		get
 		{
-			return 0;
+			return devices.Count;
 		}
 	}
 
@@ -86,7 +105,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 	{
 		get
 		{
-			return null;
+			return fallbackInputManager ?? this;
 		}
 	}
 
@@ -95,7 +114,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 	{
 		get
 		{
-			return null;
+			return this;
 		}
 	}
 
@@ -104,172 +123,363 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 	{
 		get
 		{
-			return default(Rewired.InputSource);
+			return Rewired.InputSource.DirectInput;
 		}
 	}
 
 	[CustomObfuscation(rename = false)]
 	public override void Initialize()
 	{
+		lock (syncRoot)
+		{
+			if (initialized) return;
+			LoadSettings();
+			deviceEnumerator = new DeviceEnumerator();
+			initialized = true;
+			RefreshDevices();
+			StartDeviceCheckTimer();
+		}
 	}
 
 	[CustomObfuscation(rename = false)]
 	public override void Update(UpdateLoopType updateLoop)
 	{
+		lock (syncRoot)
+		{
+			if (!initialized) return;
+			if (connectedEventCount > 0 || disconnectedEventCount > 0 || deviceCheckTimer.Expired)
+			{
+				CheckForDeviceChanges();
+			}
+			if ((updateLoopSetting & (UpdateLoopSetting)(1 << (int)updateLoop)) == 0) return;
+			UpdateDevices();
+		}
 	}
 
 	[CustomObfuscation(rename = false)]
 	public override void OnDestroy()
 	{
+		lock (syncRoot)
+		{
+			initialized = false;
+			ClearDevices();
+		}
 	}
 
 	[CustomObfuscation(rename = false)]
 	public override Action<int, ControllerDataUpdater> GetInputDataUpdateDelegate()
 	{
-		return null;
+		return inputDataUpdateDelegate;
 	}
 
 	[CustomObfuscation(rename = false)]
 	public override void UpdateControllerData(int inputManagerId, ControllerDataUpdater data)
 	{
+		lock (syncRoot)
+		{
+			JoystickDevice device = devices.Find(d => d.inputManagerId == inputManagerId);
+			if (device != null) device.FillData(data);
+		}
 	}
 
 	[CustomObfuscation(rename = false)]
 	public override void SystemDeviceConnected()
 	{
+		connectedEventCount++;
 	}
 
 	[CustomObfuscation(rename = false)]
 	public override void SystemDeviceDisconnected()
 	{
+		disconnectedEventCount++;
 	}
 
 	[CustomObfuscation(rename = false)]
 	public override void SetUnityJoystickId(int joystickId, int unityJoystickId)
 	{
+		JoystickDevice device = devices.Find(d => d.rewiredId == joystickId);
+		if (device != null) device.unityJoystickId = unityJoystickId;
 	}
 
 	[CustomObfuscation(rename = false)]
 	public override IUnifiedMouseSource GetUnifiedMouseSource()
 	{
+		// Joysticks only: this manager has no mouse to offer.
 		return null;
 	}
 
 	[CustomObfuscation(rename = false)]
 	public override IUnifiedKeyboardSource GetUnifiedKeyboardSource()
 	{
+		// Joysticks only: this manager has no keyboard to offer.
 		return null;
 	}
 
 	private void LoadSettings()
 	{
+		// A matcher for no gamepad API hands no device to one, so none is left out.
+		if (matcher != null && matcher.Api == GamepadApi.None) matcher = null;
+		connectedEventCount = 0;
+		disconnectedEventCount = 0;
 	}
 
 	private List<JoystickRecord> EnumerateDevices()
 	{
-		return null;
+		List<JoystickRecord> records = CreateRecordList();
+		foreach (DeviceRecord info in GetDeviceRecords())
+		{
+			ObjectStore store = deviceEnumerator.Open(info.InstanceGuid);
+			if (store == null) continue;
+			store.SetCooperativeLevel(windowHandle, CooperativeLevel.NonExclusive | CooperativeLevel.Background);
+			records.Add(new JoystickRecord(new JoystickDevice(new JoystickPoller(store, updateLoopSetting), getHardwareMap), info));
+		}
+		return records;
 	}
 
 	private void RefreshDevices()
 	{
+		if (!CanEnumerate()) return;
+		enumerationTask.Reset();
+		OnEnumerationComplete(enumerationTask.Result);
 	}
 
 	private void ProcessEnumeratedDevices(List<JoystickRecord> records)
 	{
+		HidInputProvider provider = new HidInputProvider();
+		List<JoystickDevice> newDevices = new List<JoystickDevice>();
+		foreach (JoystickRecord record in records)
+		{
+			if (!record.IsActive)
+			{
+				record.Device2.ReleaseResources();
+				continue;
+			}
+			GetDeviceName(record.Device2, provider, out record.Device2.displayName);
+			newDevices.Add(record.Device2);
+		}
+		MergeDeviceLists(devices.Count, newDevices.Count, devices, newDevices);
 	}
 
 	private void GetDeviceName(JoystickDevice device, HidInputProvider provider, out string name)
 	{
-		name = null;
+		name = provider.GetProductString(device.devicePath);
+		if (string.IsNullOrEmpty(name)) name = device.productName;
+		if (string.IsNullOrEmpty(name)) name = "Joystick";
 	}
 
 	private void UpdateDevices()
 	{
+		foreach (JoystickDevice device in devices)
+		{
+			device.Update();
+		}
 	}
 
 	private IList<DeviceRecord> GetDeviceRecords()
 	{
-		return null;
+		List<DeviceRecord> records = new List<DeviceRecord>();
+		foreach (DeviceRecord info in deviceEnumerator.GetDevices(DeviceEnumerationFlags.AttachedOnly))
+		{
+			// The devices that the gamepad API handles are left to it.
+			if (matcher != null && matcher.Matches(info.ProductName, info.DevicePath, info.InstanceGuid.ToString(), new PidVid((ushort)info.VendorId, (ushort)info.ProductId))) continue;
+			records.Add(info);
+		}
+		return records;
 	}
 
 	private void ClearDevices()
 	{
+		foreach (JoystickDevice device in devices)
+		{
+			device.ReleaseResources();
+		}
+		devices.Clear();
 	}
 
 	private void MergeDeviceLists(int oldCount, int newCount, List<JoystickDevice> oldDevices, List<JoystickDevice> newDevices)
 	{
+		MatchDevices(oldCount, oldDevices, newCount, newDevices, DeviceMatcher.MatchQuality.Exact);
+		MatchRemainingDevices(newCount, newDevices, DeviceMatcher.MatchQuality.Approximate);
+		RemoveDisconnectedDevices(oldDevices, new List<JoystickDevice>(), true);
+		List<JoystickDevice> added = newDevices.FindAll(d => d.inputManagerId < 0);
+		devices = newDevices;
+		AssignDeviceIds(added);
+		devices.Sort(JoystickDevice.CompareByIndex);
+		foreach (JoystickDevice device in added)
+		{
+			SetDeviceConnected(device, true);
+		}
 	}
 
 	private bool ContainsDeviceId(List<JoystickDevice> deviceList, int id)
 	{
-		return false;
+		return deviceList.Exists(d => d.inputManagerId == id);
 	}
 
 	private int AssignDeviceIds(List<JoystickDevice> deviceList)
 	{
-		return 0;
+		int assigned = 0;
+		foreach (JoystickDevice device in deviceList)
+		{
+			if (device.inputManagerId >= 0) continue;
+			int id = getNextId();
+			while (IsIdInUse(devices, id)) id = getNextId();
+			device.inputManagerId = id;
+			assigned++;
+		}
+		return assigned;
 	}
 
 	private bool IsIdInUse(List<JoystickDevice> deviceList, int id)
 	{
-		return false;
+		// A negative id stands for none, so it is never handed out.
+		return id < 0 || ContainsDeviceId(deviceList, id);
 	}
 
 	private void MatchDevices(int oldCount, List<JoystickDevice> oldDevices, int newCount, List<JoystickDevice> newDevices, DeviceMatcher.MatchQuality quality)
 	{
+		deviceMatcher = new DeviceMatcher();
+		for (int i = 0; i < oldCount; i++)
+		{
+			deviceMatcher.AddDevice(oldDevices[i]);
+		}
+		List<JoystickDevice> matched = new List<JoystickDevice>();
+		for (int i = 0; i < newCount; i++)
+		{
+			JoystickDevice device = newDevices[i];
+			if (device.inputManagerId >= 0) continue;
+			JoystickDevice best = null;
+			foreach (DeviceMatcher.MatchCandidate candidate in deviceMatcher.FindCandidates(device, quality))
+			{
+				JoystickDevice old = oldDevices[candidate.CandidateIndex];
+				if (matched.Contains(old)) continue;
+				if (best == null) { best = old; continue; }
+				int rank = old.GetDeviceRank(device) - best.GetDeviceRank(device);
+				if (rank > 0 || (rank == 0 && JoystickDevice.CompareByCapabilities(old, best) < 0)) best = old;
+			}
+			if (best == null) continue;
+			matched.Add(best);
+			if (quality == DeviceMatcher.MatchQuality.Exact)
+			{
+				// The same device instance: the old device stays, with its poller, id and state.
+				device.ReleaseResources();
+				newDevices[i] = best;
+			}
+			else
+			{
+				device.CopyFrom(best);
+				best.ReleaseResources();
+			}
+		}
+		oldDevices.RemoveAll(matched.Contains);
 	}
 
 	private void MatchRemainingDevices(int count, List<JoystickDevice> deviceList, DeviceMatcher.MatchQuality quality)
 	{
+		// The devices that are still held and no match has taken yet.
+		MatchDevices(devices.Count, devices, count, deviceList, quality);
 	}
 
 	private void CheckForDeviceChanges()
 	{
+		connectedEventCount = 0;
+		disconnectedEventCount = 0;
+		if (CanEnumerate())
+		{
+			deviceChangeTask.Reset();
+			if (deviceChangeTask.Result) RefreshDevices();
+		}
+		StartDeviceCheckTimer();
 	}
 
 	private void StartDeviceCheckTimer()
 	{
+		deviceCheckTimer.Start(DeviceCheckIntervalSeconds);
 	}
 
 	private void OnEnumerationComplete(List<JoystickRecord> records)
 	{
+		if (initialized)
+		{
+			ProcessEnumeratedDevices(records);
+			return;
+		}
+		foreach (JoystickRecord record in records)
+		{
+			record.Device2.ReleaseResources();
+		}
 	}
 
 	private bool HaveDevicesChanged(IList<DeviceRecord> records)
 	{
+		if (records.Count != devices.Count) return true;
+		foreach (DeviceRecord record in records)
+		{
+			if (!IsDeviceConnected(record.InstanceGuid)) return true;
+		}
+		foreach (JoystickDevice device in devices)
+		{
+			if (!ContainsDevice(records, device.instanceGuid)) return true;
+		}
 		return false;
 	}
 
 	private bool IsDeviceConnected(Guid deviceGuid)
 	{
-		return false;
+		return devices.Exists(d => d.instanceGuid == deviceGuid);
 	}
 
 	private bool ContainsDevice(IList<DeviceRecord> records, Guid deviceGuid)
 	{
+		foreach (DeviceRecord record in records)
+		{
+			if (record.InstanceGuid == deviceGuid) return true;
+		}
 		return false;
 	}
 
 	private void RemoveDisconnectedDevices(List<JoystickDevice> source, List<JoystickDevice> removed, bool notify)
 	{
+		foreach (JoystickDevice device in source)
+		{
+			removed.Add(device);
+			if (notify) SetDeviceConnected(device, false);
+			device.ReleaseResources();
+		}
+		source.Clear();
 	}
 
 	private void SetDeviceConnected(JoystickDevice device, bool connected)
 	{
+		if (connected)
+		{
+			device.poller.ResumePolling();
+			DeviceConnected(device.ToBridgedController());
+		}
+		else
+		{
+			DeviceDisconnected(device.ToControllerDisconnectedEventArgs());
+			device.poller.PausePolling();
+		}
 	}
 
 	private bool CanEnumerate()
 	{
-		return false;
+		return initialized && deviceEnumerator != null;
 	}
 
 	private void CopyDeviceStates(List<JoystickDevice> source, List<JoystickDevice> target)
 	{
+		foreach (JoystickDevice device in target)
+		{
+			JoystickDevice same = source.Find(d => d.instanceGuid == device.instanceGuid);
+			if (same != null) device.CopyFrom(same);
+		}
 	}
 
 	private List<JoystickRecord> CreateRecordList()
 	{
-		return null;
+		return new List<JoystickRecord>();
 	}
 
 	/// <summary>
@@ -344,15 +554,21 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 
 		private bool isReleased;
 
+		/// <summary>
+		/// The engine's own id for this joystick, or -1 while it has none.
+		/// </summary>
+		public int unityJoystickId = -1;
+
 		[CustomObfuscation(rename = false)]
 		public int rewiredId
 		{
 			get
 			{
-				return 0;
+				return rewiredIdValue;
 			}
 			set
 			{
+				rewiredIdValue = value;
 			}
 		}
 
@@ -361,10 +577,11 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		{
 			get
 			{
-				return 0;
+				return inputManagerIdValue;
 			}
 			set
 			{
+				inputManagerIdValue = value;
 			}
 		}
 
@@ -373,7 +590,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		{
 			get
 			{
-				return null;
+				return string.IsNullOrEmpty(displayName) ? productName : displayName;
 			}
 		}
 
@@ -386,7 +603,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		{
 			get
 			{
-				return default(long?);
+				return joystickInfo != null ? joystickInfo.SystemId : default(long?);
 			}
 		}
 
@@ -395,7 +612,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		{
 			get
 			{
-				return 0;
+				return unityJoystickId;
 			}
 		}
 
@@ -404,7 +621,8 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		{
 			get
 			{
-				return null;
+				EnsureExtension();
+				return controllerExtension;
 			}
 		}
 
@@ -413,7 +631,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		{
 			get
 			{
-				return default(Guid);
+				return systemGuid;
 			}
 		}
 
@@ -422,87 +640,186 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		{
 			get
 			{
-				return default(Guid);
+				return persistentKey;
 			}
 		}
 
 		[CustomObfuscation(rename = false)]
 		public void SetVibration(float amount, int motorIndex)
 		{
+			if (!hasForceFeedback || isReleased) return;
+			poller.settings.SendForceFeedback(motorIndex, amount);
 		}
 
 		[CustomObfuscation(rename = false)]
 		public void StopVibration()
 		{
+			if (!hasForceFeedback || isReleased) return;
+			poller.settings.StopForceFeedback();
 		}
 
 		public JoystickDevice(JoystickPoller poller, Func<BridgedControllerHWInfo, HardwareJoystickMap_InputManager> getHardwareMap)
 		{
+			this.poller = poller;
+			this.getHardwareMap = getHardwareMap;
+			inputManagerIdValue = -1;
+			joystickInfo = poller.settings.Info;
+			systemGuid = joystickInfo.InstanceGuid;
+			productGuid = joystickInfo.ProductGuid;
+			hardwareGuid = joystickInfo.ProductGuid;
+			productName = joystickInfo.ProductName;
+			devicePath = joystickInfo.DevicePath;
+			interfacePath = joystickInfo.DevicePath;
+			isVirtual = string.IsNullOrEmpty(devicePath);
+			// The path stays the same while the device stays plugged into the same port.
+			persistentKey = isVirtual ? systemGuid : new Guid(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(devicePath.ToLowerInvariant())));
+			vendorId = joystickInfo.VendorId;
+			productId = joystickInfo.ProductId;
+			deviceCategory = (ControlDeviceCategory)(int)joystickInfo.Type;
+			axisCount = joystickInfo.Axes.Length;
+			buttonCount = joystickInfo.Buttons.Length;
+			hatCount = joystickInfo.Hats.Length;
+			hasForceFeedback = joystickInfo.HasForceFeedback;
+			axisValues = new float[axisCount];
+			buttonValues = new bool[buttonCount];
+			RefreshState();
 		}
 
 		public void RefreshState()
 		{
+			isConnected = !isReleased && joystickInfo.IsAttached;
 		}
 
 		public void CopyFrom(JoystickDevice other)
 		{
+			rewiredIdValue = other.rewiredIdValue;
+			inputManagerIdValue = other.inputManagerIdValue;
+			unityJoystickId = other.unityJoystickId;
+			controllerExtension = other.controllerExtension;
+			hardwareMap = other.hardwareMap;
+			mapLoaded = other.mapLoaded;
+			axisValues = (float[])other.axisValues.Clone();
+			buttonValues = (bool[])other.buttonValues.Clone();
+			poller.CopyFrom(other.poller);
 		}
 
 		[CustomObfuscation(rename = false)]
 		public void Update()
 		{
+			RefreshState();
+			if (!isConnected) return;
+			if (!mapLoaded) GetHardwareInfo();
+			poller.BeginPolling();
+			ReadAxes(poller.ButtonStates, poller.RawState.HatValues);
+			ReadButtons(poller.ButtonStates, poller.RawState.HatValues);
 		}
 
 		[CustomObfuscation(rename = false)]
 		public void FillData(ControllerDataUpdater dataUpdater)
 		{
+			Array.Copy(axisValues, dataUpdater.axisValues, Math.Min(axisValues.Length, dataUpdater.axisValues.Length));
+			Array.Copy(buttonValues, dataUpdater.buttonValues, Math.Min(buttonValues.Length, dataUpdater.buttonValues.Length));
+			if (hardwareMap != null || dataUpdater.hats == null) return;
+			int[] hatStates = poller.RawState.HatValues;
+			foreach (UnknownControllerHat hat in dataUpdater.hats)
+			{
+				hat.value = hat.index < hatCount ? hatStates[hat.index] : -1;
+			}
 		}
 
 		public int GetDeviceRank(JoystickDevice other)
 		{
-			return 0;
+			int rank = 0;
+			if (productGuid == other.productGuid) rank += 4;
+			if (devicePath == other.devicePath) rank += 2;
+			if (name == other.name) rank += 1;
+			return rank;
 		}
 
 		private BridgedControllerHWInfo GetHardwareInfo()
 		{
-			return null;
+			BridgedControllerHWInfo hardwareInfo = new BridgedControllerHWInfo();
+			Configure(hardwareInfo);
+			if (!mapLoaded)
+			{
+				hardwareMap = getHardwareMap != null ? getHardwareMap(hardwareInfo) : null;
+				if (hardwareMap != null && hardwareMap.map == null) hardwareMap = null;
+				axisValues = new float[hardwareMap != null ? hardwareMap.map.axes.Length : axisCount];
+				buttonValues = new bool[hardwareMap != null ? hardwareMap.map.buttons.Length : buttonCount];
+				mapLoaded = true;
+			}
+			return hardwareInfo;
 		}
 
 		[CustomObfuscation(rename = false)]
 		public BridgedController ToBridgedController()
 		{
-			return null;
+			BridgedController controller = new BridgedController();
+			Configure(controller);
+			return controller;
 		}
 
 		[CustomObfuscation(rename = false)]
 		public ControllerDisconnectedEventArgs ToControllerDisconnectedEventArgs()
 		{
-			return null;
+			return new ControllerDisconnectedEventArgs
+			{
+				inputManagerId = inputManagerIdValue,
+				name = name,
+				inputSource = Rewired.InputSource.DirectInput
+			};
 		}
 
 		public bool CanBeDisabled()
 		{
-			return false;
+			// A virtual device has no port to come back on, so disabling it would lose it for good.
+			return !isVirtual;
 		}
 
 		public void ClearCalibration()
 		{
+			// Forget the values read so far; the next Update reads every element anew.
+			Array.Clear(axisValues, 0, axisValues.Length);
+			Array.Clear(buttonValues, 0, buttonValues.Length);
 		}
 
 		private void ReadAxes(bool[] buttonStates, int[] hatStates)
 		{
+			if (hardwareMap == null)
+			{
+				for (int i = 0; i < axisValues.Length; i++)
+				{
+					axisValues[i] = GetAxisValue((Rewired.Platforms.DirectInputAxis)i);
+				}
+				return;
+			}
+			for (int i = 0; i < axisValues.Length; i++)
+			{
+				ProcessAxis(hardwareMap.map.axes[i], i, buttonStates, hatStates);
+			}
 		}
 
 		private void ReadButtons(bool[] buttonStates, int[] hatStates)
 		{
+			if (hardwareMap == null)
+			{
+				Array.Copy(buttonStates, buttonValues, Math.Min(buttonStates.Length, buttonValues.Length));
+				return;
+			}
+			for (int i = 0; i < buttonValues.Length; i++)
+			{
+				ProcessButton(hardwareMap.map.buttons[i], i, buttonStates, hatStates);
+			}
 		}
 
 		private void ProcessAxis(Rewired.Data.Mapping.HardwareJoystickMap.Platform_RawOrDirectInput.Axis_Base axis, int index, bool[] buttonStates, int[] hatStates)
 		{
+			axisValues[index] = axis != null ? GetAxisValue(axis, buttonStates, hatStates) : 0f;
 		}
 
 		private void ProcessButton(Rewired.Data.Mapping.HardwareJoystickMap.Platform_RawOrDirectInput.Button_Base button, int index, bool[] buttonStates, int[] hatStates)
 		{
+			buttonValues[index] = button != null && GetButtonValue(button, buttonStates, hatStates);
 		}
 
 		/// <summary>
@@ -511,27 +828,65 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		/// </summary>
 		private float GetAxisValue(Rewired.Data.Mapping.HardwareJoystickMap.Platform_RawOrDirectInput.Axis_Base axis, bool[] buttonStates, int[] hatStates)
 		{
-			return 0f;
+			float value;
+			switch (axis.sourceType)
+			{
+				case Rewired.Data.Mapping.HardwareJoystickMap.Platform_RawOrDirectInput.SourceType.Axis:
+					value = GetAxisValue(axis.sourceAxis);
+					break;
+				case Rewired.Data.Mapping.HardwareJoystickMap.Platform_RawOrDirectInput.SourceType.Button:
+					value = axis.sourceButton < buttonStates.Length && buttonStates[axis.sourceButton] ? 1f : 0f;
+					break;
+				case Rewired.Data.Mapping.HardwareJoystickMap.Platform_RawOrDirectInput.SourceType.Hat:
+					value = GetHatAxisValue(axis.sourceHat, axis.sourceHatAxis);
+					break;
+				default:
+					if (!TryGetCustomAxisValue(axis.customSource, out value)) value = 0f;
+					break;
+			}
+			return axis.invert ? -value : value;
 		}
 
 		private float GetAxisValue(Rewired.Platforms.DirectInputAxis axis)
 		{
-			return 0f;
+			return (int)axis < axisCount ? poller.RawState.AxisSlot((int)axis) : 0f;
 		}
 
 		private bool GetButtonValue(Rewired.Data.Mapping.HardwareJoystickMap.Platform_RawOrDirectInput.Button_Base button, bool[] buttonStates, int[] hatStates)
 		{
-			return false;
+			switch (button.sourceType)
+			{
+				case Rewired.Data.Mapping.HardwareJoystickMap.Platform_RawOrDirectInput.SourceType.Button:
+					return button.sourceButton < buttonStates.Length && buttonStates[button.sourceButton];
+				case Rewired.Data.Mapping.HardwareJoystickMap.Platform_RawOrDirectInput.SourceType.Axis:
+					float axisValue = GetAxisValue(button.sourceAxis);
+					return button.sourceAxisNegative ? axisValue < -0.5f : axisValue > 0.5f;
+				case Rewired.Data.Mapping.HardwareJoystickMap.Platform_RawOrDirectInput.SourceType.Hat:
+					return button.sourceHat < hatStates.Length && GetHatDirection(button.sourceHat, button.sourceHatDirection, button.hatType);
+				default:
+					bool value;
+					return TryGetCustomButtonValue(button.customSource, buttonStates, out value) && value;
+			}
 		}
 
 		private bool GetHatDirection(int hatIndex, int direction, Rewired.Data.Mapping.HatType hatType)
 		{
-			return false;
+			// A four-way hat is pressed toward each of the two directions beside a diagonal, an eight-way
+			// hat toward the nearest of its eight.
+			int angle = hatIndex < hatCount ? poller.RawState.HatValues[hatIndex] : -1;
+			if (angle < 0) return false;
+			bool eightWay = hatType == Rewired.Data.Mapping.HatType.EightWay;
+			int difference = Math.Abs(angle - direction * (eightWay ? 4500 : 9000)) % 36000;
+			difference = Math.Min(difference, 36000 - difference);
+			return eightWay ? difference < 2250 : difference <= 4500;
 		}
 
 		private float GetHatAxisValue(int hatIndex, Rewired.Data.Mapping.AxisDirection direction)
 		{
-			return 0f;
+			int angle = hatIndex < hatCount ? poller.RawState.HatValues[hatIndex] : -1;
+			if (angle < 0) return 0f;
+			double radians = angle * Math.PI / 18000.0;
+			return (float)Math.Round(direction == Rewired.Data.Mapping.AxisDirection.Horizontal ? Math.Sin(radians) : Math.Cos(radians));
 		}
 
 		/// <summary>
@@ -541,7 +896,12 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		private bool TryGetCustomButtonValue(Rewired.Data.Mapping.HardwareJoystickMap.Platform_RawOrDirectInput.CustomCalculationSourceData source, bool[] buttonStates, out bool value)
 		{
 			value = default(bool);
-			return false;
+			if (source == null || source.buttons == null || source.buttons.Length == 0) return false;
+			foreach (int button in source.buttons)
+			{
+				if (button < buttonStates.Length && buttonStates[button]) value = true;
+			}
+			return true;
 		}
 
 		/// <summary>
@@ -551,46 +911,98 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		private bool TryGetCustomAxisValue(Rewired.Data.Mapping.HardwareJoystickMap.Platform_RawOrDirectInput.CustomCalculationSourceData source, out float value)
 		{
 			value = default(float);
-			return false;
+			if (source == null || source.axes == null || source.axes.Length == 0) return false;
+			foreach (Rewired.Platforms.DirectInputAxis axis in source.axes)
+			{
+				value += GetAxisValue(axis);
+			}
+			value = Math.Max(-1f, Math.Min(1f, value));
+			return true;
 		}
 
 		private ControlDeviceType GetControlDeviceType(ControlDeviceCategory category)
 		{
-			return default(ControlDeviceType);
+			switch (category)
+			{
+				case ControlDeviceCategory.Gamepad:
+					return ControlDeviceType.Gamepad;
+				case ControlDeviceCategory.Driving:
+					return ControlDeviceType.Wheel;
+				case ControlDeviceCategory.Flight:
+					return ControlDeviceType.FlightStick;
+				case ControlDeviceCategory.Joystick:
+				case ControlDeviceCategory.FirstPerson:
+				case ControlDeviceCategory.Supplemental:
+					return ControlDeviceType.Joystick;
+				default:
+					return ControlDeviceType.Unknown;
+			}
 		}
 
 		private void EnsureExtension()
 		{
+			if (controllerExtension == null) controllerExtension = new Controller.Extension(BuildIdentifierString());
 		}
 
 		private string BuildIdentifierString()
 		{
-			return null;
+			return string.Format("{0}|{1:x4}|{2:x4}|{3}|{4}", productName, vendorId, productId, productGuid, devicePath);
 		}
 
 		private void Configure(BridgedControllerHWInfo hardwareInfo)
 		{
+			hardwareInfo.identifier = BuildIdentifierString();
+			hardwareInfo.productName = productName;
+			hardwareInfo.productGuid = productGuid;
+			hardwareInfo.vendorId = vendorId;
+			hardwareInfo.productId = productId;
+			hardwareInfo.axisCount = axisCount;
+			hardwareInfo.buttonCount = buttonCount;
+			hardwareInfo.hatCount = hatCount;
+			hardwareInfo.inputSource = Rewired.InputSource.DirectInput;
 		}
 
 		private void Configure(BridgedController controller)
 		{
+			controller.hardwareInfo = GetHardwareInfo();
+			controller.joystick = this;
+			controller.inputManagerId = inputManagerIdValue;
+			controller.name = name;
+			controller.deviceType = GetControlDeviceType(deviceCategory);
+			controller.axisCount = axisValues.Length;
+			controller.buttonCount = buttonValues.Length;
+			controller.hats = hardwareMap == null ? CreateHats() : null;
+			controller.inputSource = Rewired.InputSource.DirectInput;
 		}
 
 		private UnknownControllerHat[] CreateHats()
 		{
-			return null;
+			UnknownControllerHat[] hats = new UnknownControllerHat[hatCount];
+			for (int i = 0; i < hatCount; i++)
+			{
+				hats[i] = new UnknownControllerHat(i);
+			}
+			return hats;
 		}
 
 		public void ReleaseResources()
 		{
+			if (isReleased) return;
+			poller.Dispose();
+			SetReleased(true);
+			OnReleased();
 		}
 
 		protected virtual void OnReleased()
 		{
+			isConnected = false;
+			Array.Clear(axisValues, 0, axisValues.Length);
+			Array.Clear(buttonValues, 0, buttonValues.Length);
 		}
 
 		protected virtual void SetReleased(bool released)
 		{
+			isReleased = released;
 		}
 
 		/// <summary>
@@ -600,7 +1012,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		/// </summary>
 		public static int CompareByIndex(JoystickDevice first, JoystickDevice second)
 		{
-			return 0;
+			return first.inputManagerIdValue.CompareTo(second.inputManagerIdValue);
 		}
 
 		/// <summary>
@@ -609,7 +1021,11 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		/// </summary>
 		public static int CompareByCapabilities(JoystickDevice first, JoystickDevice second)
 		{
-			return 0;
+			// More axes, then more buttons, then more hats, go first.
+			int result = second.axisCount.CompareTo(first.axisCount);
+			if (result == 0) result = second.buttonCount.CompareTo(first.buttonCount);
+			if (result == 0) result = second.hatCount.CompareTo(first.hatCount);
+			return result;
 		}
 	}
 
@@ -645,7 +1061,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		{
 			get
 			{
-				return null;
+				return rawState.ButtonValues;
 			}
 		}
 
@@ -653,65 +1069,136 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		{
 			get
 			{
-				return null;
+				return rawState;
 			}
 		}
 
 		public JoystickPoller(ObjectStore settings, UpdateLoopSetting updateLoopSetting)
 		{
+			pollerId = (int)settings.Info.SystemId;
+			this.settings = settings;
+			eventQueue = new DualThreadLowLevelInputEventQueue();
+			primaryData = new ModelData();
+			secondaryData = new ModelData();
+			syncRoot = new object();
+			rawState = new RawJoystickState();
 		}
 
 		public void BeginPolling()
 		{
+			lock (syncRoot)
+			{
+				if (!isPolling || disposed) return;
+				PollDevice();
+				ProcessEvents();
+			}
 		}
 
 		public void StopPolling()
 		{
+			PausePolling();
+			FlushEvents();
 		}
 
 		public void ResumePolling()
 		{
+			lock (syncRoot)
+			{
+				if (disposed) return;
+				settings.Acquire();
+				isPolling = true;
+			}
 		}
 
 		public void PausePolling()
 		{
+			lock (syncRoot)
+			{
+				isPolling = false;
+				settings.Unacquire();
+			}
 		}
 
 		public void CopyFrom(JoystickPoller other)
 		{
+			lock (syncRoot)
+			{
+				rawState.CopyFrom(other.rawState);
+				primaryData.value = other.primaryData.value;
+				primaryData.timestamp = other.primaryData.timestamp;
+				secondaryData.value = other.secondaryData.value;
+				secondaryData.timestamp = other.secondaryData.timestamp;
+				lastEvent = ControllerEventRecord.Merge(other.lastEvent, primaryData);
+			}
 		}
 
 		public void QueueAxisEvent(int eventType, int elementId, int elementIndex, float value)
 		{
+			eventQueue.Enqueue(new LowLevelInputEvent
+			{
+				type = (JoystickElementType)eventType,
+				index = elementIndex,
+				value = value,
+				timestamp = Environment.TickCount64 / 1000.0
+			});
 		}
 
 		private void ProcessEvents()
 		{
+			LowLevelInputEvent inputEvent;
+			while (eventQueue.TryDequeue(out inputEvent))
+			{
+				rawState.ApplyEvent(ref inputEvent);
+				// The sample before this one stays in secondaryData.
+				secondaryData.value = primaryData.value;
+				secondaryData.timestamp = primaryData.timestamp;
+				RawJoystickState.WriteEventSample(primaryData, inputEvent.timestamp, inputEvent);
+				lastEvent = new ControllerEventRecord(primaryData, (int)inputEvent.type, ((int)inputEvent.type << 16) | inputEvent.index, inputEvent.index, inputEvent.value);
+				lastEvent.AddTimestamp(inputEvent.timestamp);
+			}
 		}
 
 		private void FlushEvents()
 		{
+			eventQueue.Clear();
 		}
 
 		private void PollDevice()
 		{
+			if (!settings.Poll()) return;
+			foreach (LowLevelInputEvent inputEvent in settings.GetBufferedData())
+			{
+				QueueAxisEvent((int)inputEvent.type, ((int)inputEvent.type << 16) | inputEvent.index, inputEvent.index, inputEvent.value);
+			}
 		}
 
 		public void Dispose()
 		{
+			Dispose4(true);
 		}
 
 		protected virtual void ReleaseUnmanaged()
 		{
+			settings.Unacquire();
+			eventQueue.Clear();
 		}
 
 		protected virtual void Dispose4(bool disposing)
 		{
+			lock (syncRoot)
+			{
+				if (disposed) return;
+				if (disposing) StopPolling();
+				ReleaseUnmanaged();
+				disposed = true;
+			}
 		}
 
 		private static float GetZeroValue(int axisIndex)
 		{
-			return 0f;
+			// The two position sliders rest at their minimum; every other axis rests centered, and a
+			// velocity, acceleration or force at rest is zero.
+			return axisIndex == 6 || axisIndex == 7 ? -1f : 0f;
 		}
 
 		/// <summary>
@@ -788,16 +1275,84 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 
 			public readonly float[] AxisScales;
 
+			/// <summary>
+			/// The axes that AxisSlot numbers: positions (0 to 5) and their sliders (6, 7), then the
+			/// velocities, accelerations and forces in the same order (8 to 15, 16 to 23, 24 to 31).
+			/// </summary>
+			public const int AxisSlotCount = 32;
+
+			public ref float AxisSlot(int index)
+			{
+				switch (index)
+				{
+					case 0: return ref Axis1;
+					case 1: return ref Axis2;
+					case 2: return ref Axis3;
+					case 3: return ref Axis4;
+					case 4: return ref Axis5;
+					case 5: return ref Axis6;
+					case 6: return ref AxisBuffer[0];
+					case 7: return ref AxisBuffer[1];
+					case 8: return ref Axis7;
+					case 9: return ref Axis8;
+					case 10: return ref Axis9;
+					case 11: return ref Axis10;
+					case 12: return ref Axis11;
+					case 13: return ref Axis12;
+					case 14: return ref AxisHistory[0];
+					case 15: return ref AxisHistory[1];
+					case 16: return ref Axis13;
+					case 17: return ref Axis14;
+					case 18: return ref Axis15;
+					case 19: return ref Axis16;
+					case 20: return ref Axis17;
+					case 21: return ref Axis18;
+					case 22: return ref SliderValues[0];
+					case 23: return ref SliderValues[1];
+					case 24: return ref Axis19;
+					case 25: return ref Axis20;
+					case 26: return ref Axis21;
+					case 27: return ref Axis22;
+					case 28: return ref Axis23;
+					case 29: return ref Axis24;
+					case 30: return ref AxisScales[0];
+					case 31: return ref AxisScales[1];
+					default: throw new ArgumentOutOfRangeException("index");
+				}
+			}
+
 			public RawJoystickState()
 			{
+				AxisBuffer = new float[2];
+				HatValues = new int[4];
+				ButtonValues = new bool[128];
+				AxisHistory = new float[2];
+				SliderValues = new float[2];
+				AxisScales = new float[2];
+				Reset();
 			}
 
 			public void Reset()
 			{
+				for (int i = 0; i < AxisSlotCount; i++)
+				{
+					AxisSlot(i) = GetZeroValue(i);
+				}
+				for (int i = 0; i < HatValues.Length; i++)
+				{
+					HatValues[i] = -1;
+				}
+				Array.Clear(ButtonValues, 0, ButtonValues.Length);
 			}
 
 			public void CopyFrom(RawJoystickState other)
 			{
+				for (int i = 0; i < AxisSlotCount; i++)
+				{
+					AxisSlot(i) = other.AxisSlot(i);
+				}
+				Array.Copy(other.HatValues, HatValues, HatValues.Length);
+				Array.Copy(other.ButtonValues, ButtonValues, ButtonValues.Length);
 			}
 
 			/// <summary>
@@ -806,6 +1361,18 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 			/// </summary>
 			public void ApplyEvent(ref LowLevelInputEvent inputEvent)
 			{
+				switch (inputEvent.type)
+				{
+					case JoystickElementType.Axis:
+						if (inputEvent.index < AxisSlotCount) AxisSlot(inputEvent.index) = inputEvent.value;
+						break;
+					case JoystickElementType.Button:
+						if (inputEvent.index < ButtonValues.Length) ButtonValues[inputEvent.index] = inputEvent.value != 0f;
+						break;
+					case JoystickElementType.Hat:
+						if (inputEvent.index < HatValues.Length) HatValues[inputEvent.index] = (int)inputEvent.value;
+						break;
+				}
 			}
 
 			/// <summary>
@@ -814,6 +1381,8 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 			/// </summary>
 			public static void WriteEventSample(ModelData data, double timestamp, LowLevelInputEvent inputEvent)
 			{
+				data.value = inputEvent.value;
+				data.timestamp = timestamp;
 			}
 		}
 	}
@@ -838,32 +1407,51 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		/// </summary>
 		public static ControllerEventRecord Merge(ControllerEventRecord record, ModelData data)
 		{
-			return null;
+			return record == null ? null : new ControllerEventRecord(record, data);
 		}
 
 		public ControllerEventRecord(ModelData data, int eventType, int elementId, int elementIndex, float value)
 		{
+			this.data = data;
+			tracker = new AxisStateTracker(data);
 		}
 
 		private ControllerEventRecord(ControllerEventRecord source, ModelData data)
 		{
+			this.data = data;
+			tracker = new AxisStateTracker(data);
+			CopyFrom(source);
 		}
 
 		private ControllerEventRecord(int eventType, int elementId, int elementIndex, float value)
 		{
+			this.eventType = eventType;
+			this.elementId = elementId;
+			this.elementIndex = elementIndex;
+			this.value = value;
 		}
 
 		public void AddTimestamp(double timestamp)
 		{
+			// Event times never run backwards, whatever order the device reported them in.
+			data.timestamp = ResolveTime((int)(timestamp * 1000)) / 1000.0;
+			tracker.UpdateValue(data.timestamp);
 		}
 
 		public void CopyFrom(ControllerEventRecord other)
 		{
+			eventType = other.eventType;
+			elementId = other.elementId;
+			elementIndex = other.elementIndex;
+			value = other.value;
+			data.value = other.data.value;
+			data.timestamp = other.data.timestamp;
+			tracker.CopyFrom(other.tracker);
 		}
 
 		private int ResolveTime(int time)
 		{
-			return 0;
+			return Math.Max(time, (int)(tracker.CurrentSample.timestamp * 1000));
 		}
 	}
 
@@ -889,7 +1477,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		{
 			get
 			{
-				return null;
+				return currentSample;
 			}
 		}
 
@@ -897,7 +1485,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		{
 			get
 			{
-				return null;
+				return previousSample;
 			}
 		}
 
@@ -905,7 +1493,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		{
 			get
 			{
-				return false;
+				return isInverted;
 			}
 		}
 
@@ -913,25 +1501,42 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		{
 			get
 			{
-				return 0.0;
+				return sensitivityValue;
 			}
 		}
 
 		public AxisStateTracker(ModelData source)
 		{
+			sourceData = source;
+			sensitivityValue = 1.0;
+			currentSample = new ModelData();
+			previousSample = new ModelData();
 		}
 
 		public void UpdateValue(double timestamp)
 		{
+			if (!IsValid()) return;
+			previousSample.value = currentSample.value;
+			previousSample.timestamp = currentSample.timestamp;
+			currentSample.value = (float)(sourceData.value * sensitivityValue) * (isInverted ? -1f : 1f);
+			currentSample.timestamp = timestamp;
+			lastTimestamp = timestamp;
 		}
 
 		public void CopyFrom(AxisStateTracker other)
 		{
+			sensitivityValue = other.sensitivityValue;
+			isInverted = other.isInverted;
+			lastTimestamp = other.lastTimestamp;
+			currentSample.value = other.currentSample.value;
+			currentSample.timestamp = other.currentSample.timestamp;
+			previousSample.value = other.previousSample.value;
+			previousSample.timestamp = other.previousSample.timestamp;
 		}
 
 		private bool IsValid()
 		{
-			return false;
+			return sourceData != null && !float.IsNaN(sourceData.value);
 		}
 	}
 
@@ -945,24 +1550,32 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 
 		public DeviceMatcher()
 		{
+			candidates = new List<MatchCandidate>();
 		}
 
 		public void AddDevice(JoystickDevice device)
 		{
+			AddCandidate(candidates.Count, device.instanceGuid, device.axisCount);
+			MatchCandidate candidate = candidates[candidates.Count - 1];
+			candidate.SourceGuid = device.productGuid;
+			candidate.ButtonMatchCount = device.buttonCount;
+			candidate.HatMatchCount = device.hatCount;
+			candidate.BallMatchCount = device.ballCount;
 		}
 
 		public IEnumerable<MatchCandidate> FindCandidates(JoystickDevice device, MatchQuality quality)
 		{
-			return null;
+			return candidates.FindAll(candidate => candidate.IsMatch(device, quality));
 		}
 
 		private void AddCandidate(int index, Guid deviceGuid, int count)
 		{
+			candidates.Add(new MatchCandidate { CandidateIndex = index, DeviceGuid = deviceGuid, AxisMatchCount = count });
 		}
 
 		public virtual string GetMatchKey()
 		{
-			return null;
+			return string.Join(";", candidates.ConvertAll(candidate => candidate.GetMatchKey()));
 		}
 
 		public class MatchCandidate
@@ -983,12 +1596,15 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 
 			public bool IsMatch(JoystickDevice device, MatchQuality quality)
 			{
-				return false;
+				if (quality == MatchQuality.Exact) return DeviceGuid == device.instanceGuid;
+				// The same product with the same elements, under another instance.
+				return SourceGuid == device.productGuid && AxisMatchCount == device.axisCount && ButtonMatchCount == device.buttonCount
+					&& HatMatchCount == device.hatCount && BallMatchCount == device.ballCount;
 			}
 
 			public virtual string GetMatchKey()
 			{
-				return null;
+				return string.Format("{0}/{1}/{2}/{3}/{4}", SourceGuid, AxisMatchCount, ButtonMatchCount, HatMatchCount, BallMatchCount);
 			}
 
 			public MatchCandidate()
@@ -1020,17 +1636,19 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		{
 			get
 			{
-				return false;
+				return Device2 != null && Info != null && Info.IsAttached;
 			}
 		}
 
 		public JoystickRecord(JoystickDevice device, DeviceRecord info)
 		{
+			Device2 = device;
+			Info = info;
 		}
 
 		public static List<DeviceRecord> ExtractInfos(List<JoystickRecord> records)
 		{
-			return null;
+			return records.ConvertAll(record => record.Info);
 		}
 	}
 
@@ -1050,20 +1668,25 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 
 		public DeviceSession()
 		{
+			handle.Value = NativeMethods2.InvalidHandle;
+			buffer = new Rewired.Utils.Classes.Data.NativeBuffer(0);
 		}
 
 		public bool HasPendingReport()
 		{
-			return false;
+			return ReadReports() > 0;
 		}
 
 		public void SetReportSize(int size)
 		{
+			reportSize = size;
+			infoBlock.ReportSize = size;
 		}
 
 		private int ReadReports()
 		{
-			return 0;
+			// Whole reports that the buffer holds.
+			return reportSize > 0 ? buffer.Length / reportSize : 0;
 		}
 	}
 

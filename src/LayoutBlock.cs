@@ -18,22 +18,22 @@ internal struct LayoutBlock : IDataLayout
 
     public int Capacity
     {
-		get { return 0; }
+		get { return _capacity; }
 	}
 
     public int Length
     {
-		get { return 0; }
+		get { return _length; }
 	}
 
     public int Offset
     {
-		get { return 0; }
+		get { return _offset; }
 	}
 
     public int Stride
     {
-		get { return 0; }
+		get { return _stride; }
 	}
 
     public LayoutDescriptor DefaultDescriptor
@@ -41,13 +41,18 @@ internal struct LayoutBlock : IDataLayout
 		get
         {
             LayoutDescriptor descriptor;
-            descriptor = default(LayoutDescriptor);
+            descriptor = new LayoutDescriptor
+            {
+                Offset = _offset,
+                Stride = _stride,
+                Count = _stride > 0 ? _length / _stride : 0
+            };
             return descriptor;
         }
 	}
 
 	public string ReadLabel()
     {
-        return null;
+        return "block at " + _offset + ": " + _length + " of " + _capacity + " bytes, stride " + _stride;
 	}
 }

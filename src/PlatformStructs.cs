@@ -18,7 +18,7 @@ struct AxisValues
 
     public override string ToString()
     {
-        return null;
+        return string.Format("Axis1: {0}, Axis2: {1}, Axis3: {2}, Axis4: {3}", Axis1, Axis2, Axis3, Axis4);
     }
 }
 
@@ -47,7 +47,8 @@ struct GamepadState
 
     public override string ToString()
     {
-        return null;
+        return string.Format("Buttons: {0}, LeftStick: ({1}, {2}), RightStick: ({3}, {4}), LeftTrigger: {5}, RightTrigger: {6}, Timestamp: {7}",
+            Buttons, LeftStickX, LeftStickY, RightStickX, RightStickY, LeftTrigger, RightTrigger, Timestamp);
     }
 }
 
@@ -56,20 +57,28 @@ abstract class DisposableBase : IDisposable, IDeviceStatus
     protected DeviceId deviceOptions;
     bool ready;
 
-    public bool IsReady { get => false; }
-    public IntPtr NativeHandle => IntPtr.Zero;
+    public bool IsReady { get => ready; }
+    public IntPtr NativeHandle => deviceOptions.Handle;
 
-    public virtual void Refresh() { }
+    public virtual void Refresh() { ready = GamepadNative.IsConnected(new GamepadHandle { Value = deviceOptions.Handle }); }
 
-    public virtual void Dispose() { }
+    public virtual void Dispose()
+    {
+        if (deviceOptions.Handle == IntPtr.Zero) return;
+        SetDisposing(true);
+        ReleaseResources();
+    }
 
-    protected virtual void ReleaseResources() { }
+    protected virtual void ReleaseResources() { deviceOptions = default(DeviceId); }
 
     protected virtual void SetDisposing(bool disposing)
     {
+        ready = !disposing;
     }
 
     protected DisposableBase(DeviceId deviceId)
     {
+        deviceOptions = deviceId;
+        Refresh();
     }
 }

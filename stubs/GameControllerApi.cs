@@ -138,13 +138,12 @@ internal class ObjectStore
 	{
 		var events = new List<LowLevelInputEvent>();
 		if (!Poll()) return events.ToArray();
-		double time = Environment.TickCount64 / 1000.0;
 		for (int i = 0; i < Info.Axes.Length; i++)
-			if (lastAxes == null || lastAxes[i] != Info.Axes[i]) events.Add(new LowLevelInputEvent { type = JoystickElementType.Axis, index = i, value = Info.Axes[i], timestamp = time });
+			if (lastAxes == null || lastAxes[i] != Info.Axes[i]) events.Add(new LowLevelInputEvent { type = JoystickElementType.Axis, index = i, value = Info.Axes[i] });
 		for (int i = 0; i < Info.Buttons.Length; i++)
-			if (lastButtons == null || lastButtons[i] != Info.Buttons[i]) events.Add(new LowLevelInputEvent { type = JoystickElementType.Button, index = i, value = Info.Buttons[i] ? 1f : 0f, timestamp = time });
+			if (lastButtons == null || lastButtons[i] != Info.Buttons[i]) events.Add(new LowLevelInputEvent { type = JoystickElementType.Button, index = i, value = Info.Buttons[i] ? 1f : 0f });
 		for (int i = 0; i < Info.Hats.Length; i++)
-			if (lastHats == null || lastHats[i] != Info.Hats[i]) events.Add(new LowLevelInputEvent { type = JoystickElementType.Hat, index = i, value = Info.Hats[i], timestamp = time });
+			if (lastHats == null || lastHats[i] != Info.Hats[i]) events.Add(new LowLevelInputEvent { type = JoystickElementType.Hat, index = i, value = Info.Hats[i] });
 		lastAxes = (float[])Info.Axes.Clone();
 		lastButtons = (bool[])Info.Buttons.Clone();
 		lastHats = (int[])Info.Hats.Clone();
@@ -154,6 +153,11 @@ internal class ObjectStore
 	public void SendForceFeedback(int motorIndex, float amount)
 	{
 		if (acquired && Info.HasForceFeedback && motorIndex < Info.Forces.Length) Info.Forces[motorIndex] = amount;
+	}
+
+	public void StopForceFeedback()
+	{
+		if (acquired && Info.HasForceFeedback) Array.Clear(Info.Forces, 0, Info.Forces.Length);
 	}
 }
 

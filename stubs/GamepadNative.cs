@@ -1,6 +1,7 @@
 // Stand-in for the native gamepad API behind GamepadDevice: it holds the gamepads that a test or
-// the example attaches, each with its ids, usage, name, serial, reading and motors, and calls the
-// callbacks it was given when a gamepad comes, goes or changes.
+// the example attaches, each with its ids, usage, name, serial, reading and motors. It calls the
+// connection callback it was given when a gamepad comes, and the state callback when one goes or
+// its reading changes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -100,7 +101,7 @@ internal static class GamepadNative
 	public static void Detach(GamepadHandle handle)
 	{
 		pads[handle.Value].connected = false;
-		if (connectionCallback != null) connectionCallback(handle);
+		if (stateCallback != null) stateCallback(handle);
 		pads.Remove(handle.Value);
 	}
 
