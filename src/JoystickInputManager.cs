@@ -844,7 +844,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 					if (!TryGetCustomAxisValue(axis.customSource, out value)) value = 0f;
 					break;
 			}
-			return axis.invert ? -value : value;
+			return axis.invert && value != 0f ? -value : value;
 		}
 
 		private float GetAxisValue(Rewired.Platforms.DirectInputAxis axis)
