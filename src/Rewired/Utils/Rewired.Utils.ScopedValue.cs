@@ -17,11 +17,6 @@ namespace Rewired.Utils
 			Marshal.StructureToPtr(value, Pointer, false);
 		}
 
-		public T Value
-		{
-			get { return Marshal.PtrToStructure<T>(Pointer); }
-		}
-
 		public void Dispose()
 		{
 			if (Pointer == IntPtr.Zero) return;
