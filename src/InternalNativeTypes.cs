@@ -97,8 +97,8 @@ internal interface IDeviceHost {
 internal struct RawKeyboardData {
     public short MakeCode;
     public Rewired.Libraries.SharpDX.RawInput.ScanCodeFlags Flags;
-    public short VirtualKey;
     public short Reserved;
+    public short VirtualKey;
     public Rewired.Libraries.SharpDX.RawInput.KeyState State;
     public int ExtraInfo;
 }

@@ -51,4 +51,22 @@ public class SmallPartsTests
 			Marshal.FreeHGlobal(memory);
 		}
 	}
+
+	[Fact]
+	public void KeyboardEventReadsVirtualKeyFromNativeLayout()
+	{
+		IntPtr memory = Marshal.AllocHGlobal(Marshal.SizeOf<RawInputData2>());
+		try
+		{
+			// RAWKEYBOARD: MakeCode, Flags, Reserved, VKey (ushort each), Message, ExtraInformation.
+			Marshal.Copy(new short[] { 0x1E, 0, 0, 0x41, 0x100, 0, 0, 0 }, 0, memory, 8);
+			RawKeyboardData key = Marshal.PtrToStructure<RawInputData2>(memory).KeyboardData;
+			Assert.Equal(0x41, key.VirtualKey);
+			Assert.Equal(Rewired.Libraries.SharpDX.RawInput.KeyState.KeyDown, key.State);
+		}
+		finally
+		{
+			Marshal.FreeHGlobal(memory);
+		}
+	}
 }
