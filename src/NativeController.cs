@@ -110,7 +110,7 @@ internal class NativeController : IDisposable
                 Cleanup();
                 return ReadStatus.CriticalError;
             }
-            NativeMethods2.ComputeMask(0, true);
+            NativeMethods2.SleepEx(0, true);
             ProcessPendingResult();
             status = GetResult();
             if (status == ReadStatus.Success)
@@ -130,7 +130,7 @@ internal class NativeController : IDisposable
         GCHandle self = GCHandle.Alloc(this);
         ClearOverlapped();
         _overlapped = new ScopedValue<NativeMethods2.OverlappedBuffer>(new NativeMethods2.OverlappedBuffer { EventHandle = GCHandle.ToIntPtr(self) });
-        _isReading = NativeMethods2.QueueOperation(_handle, _buffer.Pointer, (uint)_bufferSize, _overlapped.Pointer, _callback);
+        _isReading = NativeMethods2.ReadFileEx(_handle, _buffer.Pointer, (uint)_bufferSize, _overlapped.Pointer, _callback);
         if (!_isReading)
         {
             _errorCode = Marshal.GetLastPInvokeError();
@@ -186,7 +186,7 @@ internal class NativeController : IDisposable
     {
         if (IsHandleValid)
         {
-            NativeMethods2.ReleaseHandle(_handle);
+            NativeMethods2.CloseHandle(_handle);
         }
         _handle = NativeMethods2.InvalidHandle;
     }
@@ -225,8 +225,8 @@ internal class NativeController : IDisposable
 
     private bool TryOpen()
     {
-        NativeMethods2.HandleState security = new NativeMethods2.HandleState { ReferenceCount = Marshal.SizeOf<NativeMethods2.HandleState>() };
-        _handle = NativeMethods2.OpenFileHandle(_devicePath, GENERIC_READ, FILE_SHARE_READ_WRITE, ref security, OPEN_EXISTING, (int)_flags, 0);
+        NativeMethods2.HandleState security = new NativeMethods2.HandleState { Length = Marshal.SizeOf<NativeMethods2.HandleState>() };
+        _handle = NativeMethods2.CreateFile(_devicePath, GENERIC_READ, FILE_SHARE_READ_WRITE, ref security, OPEN_EXISTING, (int)_flags, 0);
         if (!IsHandleValid)
         {
             _errorCode = Marshal.GetLastPInvokeError();
@@ -243,10 +243,10 @@ internal class NativeController : IDisposable
     {
         if (IsPending())
         {
-            NativeMethods2.IsHandleOpen(_handle);
+            NativeMethods2.CancelIo(_handle);
             while (IsPending())
             {
-                NativeMethods2.ComputeMask(10, true);
+                NativeMethods2.SleepEx(10, true);
             }
         }
         CloseHandle();

@@ -17,30 +17,30 @@ internal static class NativeMethods2
     /// the native side returned it and no exception is raised for a failure; callers have to test
     /// the result themselves.
     /// </summary>
-    [DllImport("kernel32", EntryPoint = "CloseHandle", SetLastError = true)]
+    [DllImport("kernel32", SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    internal static extern bool ReleaseHandle(nint p0);
+    internal static extern bool CloseHandle(nint handle);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     internal static extern bool AssociateHandleWithPort(nint p0, nint p1);
 
-    [DllImport("kernel32", EntryPoint = "CancelIo", SetLastError = true)]
+    [DllImport("kernel32", SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    internal static extern bool IsHandleOpen(nint p0);
+    internal static extern bool CancelIo(nint file);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     internal static extern nint CreatePort(nint p0, int p1, int p2, nint p3);
 
     [DllImport("kernel32", EntryPoint = "CreateFileW", CharSet = CharSet.Unicode, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    internal static extern nint OpenFileHandle(string p0, uint p1, int p2, ref HandleState p3, int p4, int p5, int p6);
+    internal static extern nint CreateFile(string fileName, uint desiredAccess, int shareMode, ref HandleState securityAttributes, int creationDisposition, int flagsAndAttributes, int templateFile);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     internal static extern bool WaitForCompletion(nint p0, [Out] nint p1, uint p2, out uint p3, nint p4);
 
-    [DllImport("kernel32", EntryPoint = "ReadFileEx", SetLastError = true)]
+    [DllImport("kernel32", SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    internal static extern bool QueueOperation(nint p0, [Out] nint p1, uint p2, nint p3, CompletionCallback p4);
+    internal static extern bool ReadFileEx(nint file, [Out] nint buffer, uint numberOfBytesToRead, nint overlapped, CompletionCallback completionRoutine);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     internal static extern uint ReadStatusCode(nint p0, int p1);
@@ -57,9 +57,9 @@ internal static class NativeMethods2
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     internal static extern bool QueryFlag(nint p0, nint p1, out int p2, bool p3);
 
-    [DllImport("kernel32", EntryPoint = "SleepEx", SetLastError = true)]
+    [DllImport("kernel32", SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    internal static extern uint ComputeMask(int p0, bool p1);
+    internal static extern uint SleepEx(int milliseconds, bool alertable);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     public static extern bool ReceiveMessage(nint p0, ref ServiceInfo p1, int p2, ref int p3, nint p4, int p5, ref int p6);
@@ -189,11 +189,11 @@ internal static class NativeMethods2
     {
         public static readonly int SizeValue;
 
-        public int ReferenceCount;
+        public int Length;
 
-        public nint HandleValue;
+        public nint SecurityDescriptor;
 
-        public bool IsClosed;
+        public bool InheritHandle;
     }
 
     /// <summary>
@@ -294,7 +294,7 @@ internal static class NativeMethods2
     /// pointer dangles. StdCall matches the Win32 callback convention.
     /// </summary>
     [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-    public delegate void CompletionCallback(int dwErrorCode, int dwNumbmerOfBytesTransfered, nint lpOverlapped);
+    public delegate void CompletionCallback(int dwErrorCode, int dwNumberOfBytesTransferred, nint lpOverlapped);
 
     /// <summary>
     /// Label crosses the boundary as a UTF-16 string because of CharSet.Unicode. Field order is the
