@@ -273,7 +273,7 @@ internal class NativeController : IDisposable
 
     public void Dispose()
     {
-        OnStateChanged(true);
+        Dispose(true);
     }
 
     protected virtual void OnDisposing()
@@ -281,7 +281,7 @@ internal class NativeController : IDisposable
         Cleanup();
     }
 
-    protected virtual void OnStateChanged(bool disposing)
+    protected virtual void Dispose(bool disposing)
     {
         lock (_syncRoot)
         {
