@@ -251,11 +251,11 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		{
 			if (!record.IsActive)
 			{
-				record.Device2.ReleaseResources();
+				record.Device.ReleaseResources();
 				continue;
 			}
-			GetDeviceName(record.Device2, provider, out record.Device2.displayName);
-			newDevices.Add(record.Device2);
+			GetDeviceName(record.Device, provider, out record.Device.displayName);
+			newDevices.Add(record.Device);
 		}
 		MergeDeviceLists(devices.Count, newDevices.Count, devices, newDevices);
 	}
@@ -406,7 +406,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		}
 		foreach (JoystickRecord record in records)
 		{
-			record.Device2.ReleaseResources();
+			record.Device.ReleaseResources();
 		}
 	}
 
@@ -648,14 +648,14 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		public void SetVibration(float amount, int motorIndex)
 		{
 			if (!hasForceFeedback || isReleased) return;
-			poller.settings.SendForceFeedback(motorIndex, amount);
+			poller.device.SendForceFeedback(motorIndex, amount);
 		}
 
 		[CustomObfuscation(rename = false)]
 		public void StopVibration()
 		{
 			if (!hasForceFeedback || isReleased) return;
-			poller.settings.StopForceFeedback();
+			poller.device.StopForceFeedback();
 		}
 
 		public JoystickDevice(JoystickPoller poller, Func<BridgedControllerHWInfo, HardwareJoystickMap_InputManager> getHardwareMap)
@@ -663,7 +663,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 			this.poller = poller;
 			this.getHardwareMap = getHardwareMap;
 			inputManagerIdValue = -1;
-			joystickInfo = poller.settings.Info;
+			joystickInfo = poller.device.Info;
 			systemGuid = joystickInfo.InstanceGuid;
 			productGuid = joystickInfo.ProductGuid;
 			hardwareGuid = joystickInfo.ProductGuid;
@@ -1051,7 +1051,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 
 		private bool isPolling;
 
-		public readonly ObjectStore settings;
+		public readonly ObjectStore device;
 
 		private readonly RawJoystickState rawState;
 
@@ -1073,10 +1073,10 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 			}
 		}
 
-		public JoystickPoller(ObjectStore settings, UpdateLoopSetting updateLoopSetting)
+		public JoystickPoller(ObjectStore device, UpdateLoopSetting updateLoopSetting)
 		{
-			pollerId = (int)settings.Info.SystemId;
-			this.settings = settings;
+			pollerId = (int)device.Info.SystemId;
+			this.device = device;
 			eventQueue = new DualThreadLowLevelInputEventQueue();
 			primaryData = new ModelData();
 			secondaryData = new ModelData();
@@ -1105,7 +1105,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 			lock (syncRoot)
 			{
 				if (disposed) return;
-				settings.Acquire();
+				device.Acquire();
 				isPolling = true;
 			}
 		}
@@ -1115,7 +1115,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 			lock (syncRoot)
 			{
 				isPolling = false;
-				settings.Unacquire();
+				device.Unacquire();
 			}
 		}
 
@@ -1132,7 +1132,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 			}
 		}
 
-		public void QueueAxisEvent(int eventType, int elementId, int elementIndex, float value)
+		public void QueueEvent(int eventType, int elementId, int elementIndex, float value)
 		{
 			eventQueue.Enqueue(new LowLevelInputEvent
 			{
@@ -1165,25 +1165,25 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 
 		private void PollDevice()
 		{
-			if (!settings.Poll()) return;
-			foreach (LowLevelInputEvent inputEvent in settings.GetBufferedData())
+			if (!device.Poll()) return;
+			foreach (LowLevelInputEvent inputEvent in device.GetBufferedData())
 			{
-				QueueAxisEvent((int)inputEvent.type, ((int)inputEvent.type << 16) | inputEvent.index, inputEvent.index, inputEvent.value);
+				QueueEvent((int)inputEvent.type, ((int)inputEvent.type << 16) | inputEvent.index, inputEvent.index, inputEvent.value);
 			}
 		}
 
 		public void Dispose()
 		{
-			Dispose4(true);
+			Dispose(true);
 		}
 
 		protected virtual void ReleaseUnmanaged()
 		{
-			settings.Unacquire();
+			device.Unacquire();
 			eventQueue.Clear();
 		}
 
-		protected virtual void Dispose4(bool disposing)
+		protected virtual void Dispose(bool disposing)
 		{
 			lock (syncRoot)
 			{
@@ -1628,7 +1628,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 	/// </summary>
 	private class JoystickRecord
 	{
-		public JoystickDevice Device2;
+		public JoystickDevice Device;
 
 		public DeviceRecord Info;
 
@@ -1636,13 +1636,13 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		{
 			get
 			{
-				return Device2 != null && Info != null && Info.IsAttached;
+				return Device != null && Info != null && Info.IsAttached;
 			}
 		}
 
 		public JoystickRecord(JoystickDevice device, DeviceRecord info)
 		{
-			Device2 = device;
+			Device = device;
 			Info = info;
 		}
 
