@@ -675,7 +675,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 			persistentKey = isVirtual ? systemGuid : new Guid(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(devicePath.ToLowerInvariant())));
 			vendorId = joystickInfo.VendorId;
 			productId = joystickInfo.ProductId;
-			deviceCategory = (ControlDeviceCategory)(int)joystickInfo.Type;
+			deviceCategory = (ControlDeviceCategory)joystickInfo.Type;
 			axisCount = joystickInfo.Axes.Length;
 			buttonCount = joystickInfo.Buttons.Length;
 			hatCount = joystickInfo.Hats.Length;
@@ -1198,7 +1198,7 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		{
 			// The two position sliders rest at their minimum; every other axis rests centered, and a
 			// velocity, acceleration or force at rest is zero.
-			return axisIndex == 6 || axisIndex == 7 ? -1f : 0f;
+			return axisIndex == (int)Rewired.Platforms.DirectInputAxis.Slider0 || axisIndex == (int)Rewired.Platforms.DirectInputAxis.Slider1 ? -1f : 0f;
 		}
 
 		/// <summary>
@@ -1207,23 +1207,23 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 		/// </summary>
 		public class RawJoystickState
 		{
-			public float Axis1;
+			public float X;
 
-			public float Axis2;
+			public float Y;
 
-			public float Axis3;
+			public float Z;
 
-			public float Axis4;
+			public float RotationX;
 
-			public float Axis5;
+			public float RotationY;
 
-			public float Axis6;
+			public float RotationZ;
 
 			/// <summary>
 			/// Unlike the arrays below, this field is not readonly, so the whole buffer can be
 			/// replaced after construction.
 			/// </summary>
-			public float[] AxisBuffer;
+			public float[] Sliders;
 
 			/// <summary>
 			/// readonly pins only the array reference. Elements stay writable, but Reset and
@@ -1233,47 +1233,47 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 
 			public readonly bool[] ButtonValues;
 
-			public float Axis7;
+			public float VelocityX;
 
-			public float Axis8;
+			public float VelocityY;
 
-			public float Axis9;
+			public float VelocityZ;
 
-			public float Axis10;
+			public float AngularVelocityX;
 
-			public float Axis11;
+			public float AngularVelocityY;
 
-			public float Axis12;
+			public float AngularVelocityZ;
 
-			public readonly float[] AxisHistory;
+			public readonly float[] VelocitySliders;
 
-			public float Axis13;
+			public float AccelerationX;
 
-			public float Axis14;
+			public float AccelerationY;
 
-			public float Axis15;
+			public float AccelerationZ;
 
-			public float Axis16;
+			public float AngularAccelerationX;
 
-			public float Axis17;
+			public float AngularAccelerationY;
 
-			public float Axis18;
+			public float AngularAccelerationZ;
 
-			public readonly float[] SliderValues;
+			public readonly float[] AccelerationSliders;
 
-			public float Axis19;
+			public float ForceX;
 
-			public float Axis20;
+			public float ForceY;
 
-			public float Axis21;
+			public float ForceZ;
 
-			public float Axis22;
+			public float TorqueX;
 
-			public float Axis23;
+			public float TorqueY;
 
-			public float Axis24;
+			public float TorqueZ;
 
-			public readonly float[] AxisScales;
+			public readonly float[] ForceSliders;
 
 			/// <summary>
 			/// The axes that AxisSlot numbers: positions (0 to 5) and their sliders (6, 7), then the
@@ -1285,50 +1285,50 @@ internal class JoystickInputManager : PlatformInputManager, IDeviceHost
 			{
 				switch (index)
 				{
-					case 0: return ref Axis1;
-					case 1: return ref Axis2;
-					case 2: return ref Axis3;
-					case 3: return ref Axis4;
-					case 4: return ref Axis5;
-					case 5: return ref Axis6;
-					case 6: return ref AxisBuffer[0];
-					case 7: return ref AxisBuffer[1];
-					case 8: return ref Axis7;
-					case 9: return ref Axis8;
-					case 10: return ref Axis9;
-					case 11: return ref Axis10;
-					case 12: return ref Axis11;
-					case 13: return ref Axis12;
-					case 14: return ref AxisHistory[0];
-					case 15: return ref AxisHistory[1];
-					case 16: return ref Axis13;
-					case 17: return ref Axis14;
-					case 18: return ref Axis15;
-					case 19: return ref Axis16;
-					case 20: return ref Axis17;
-					case 21: return ref Axis18;
-					case 22: return ref SliderValues[0];
-					case 23: return ref SliderValues[1];
-					case 24: return ref Axis19;
-					case 25: return ref Axis20;
-					case 26: return ref Axis21;
-					case 27: return ref Axis22;
-					case 28: return ref Axis23;
-					case 29: return ref Axis24;
-					case 30: return ref AxisScales[0];
-					case 31: return ref AxisScales[1];
+					case 0: return ref X;
+					case 1: return ref Y;
+					case 2: return ref Z;
+					case 3: return ref RotationX;
+					case 4: return ref RotationY;
+					case 5: return ref RotationZ;
+					case 6: return ref Sliders[0];
+					case 7: return ref Sliders[1];
+					case 8: return ref VelocityX;
+					case 9: return ref VelocityY;
+					case 10: return ref VelocityZ;
+					case 11: return ref AngularVelocityX;
+					case 12: return ref AngularVelocityY;
+					case 13: return ref AngularVelocityZ;
+					case 14: return ref VelocitySliders[0];
+					case 15: return ref VelocitySliders[1];
+					case 16: return ref AccelerationX;
+					case 17: return ref AccelerationY;
+					case 18: return ref AccelerationZ;
+					case 19: return ref AngularAccelerationX;
+					case 20: return ref AngularAccelerationY;
+					case 21: return ref AngularAccelerationZ;
+					case 22: return ref AccelerationSliders[0];
+					case 23: return ref AccelerationSliders[1];
+					case 24: return ref ForceX;
+					case 25: return ref ForceY;
+					case 26: return ref ForceZ;
+					case 27: return ref TorqueX;
+					case 28: return ref TorqueY;
+					case 29: return ref TorqueZ;
+					case 30: return ref ForceSliders[0];
+					case 31: return ref ForceSliders[1];
 					default: throw new ArgumentOutOfRangeException("index");
 				}
 			}
 
 			public RawJoystickState()
 			{
-				AxisBuffer = new float[2];
+				Sliders = new float[2];
 				HatValues = new int[4];
 				ButtonValues = new bool[128];
-				AxisHistory = new float[2];
-				SliderValues = new float[2];
-				AxisScales = new float[2];
+				VelocitySliders = new float[2];
+				AccelerationSliders = new float[2];
+				ForceSliders = new float[2];
 				Reset();
 			}
 
