@@ -54,22 +54,22 @@ struct GamepadState
 
 abstract class DisposableBase : IDisposable, IDeviceStatus
 {
-    protected DeviceId deviceOptions;
+    protected DeviceId deviceId;
     bool ready;
 
     public bool IsReady { get => ready; }
-    public IntPtr NativeHandle => deviceOptions.Handle;
+    public IntPtr NativeHandle => deviceId.Handle;
 
-    public virtual void Refresh() { ready = GamepadNative.IsConnected(new GamepadHandle { Value = deviceOptions.Handle }); }
+    public virtual void Refresh() { ready = GamepadNative.IsConnected(new GamepadHandle { Value = deviceId.Handle }); }
 
     public virtual void Dispose()
     {
-        if (deviceOptions.Handle == IntPtr.Zero) return;
+        if (deviceId.Handle == IntPtr.Zero) return;
         SetDisposing(true);
         ReleaseResources();
     }
 
-    protected virtual void ReleaseResources() { deviceOptions = default(DeviceId); }
+    protected virtual void ReleaseResources() { deviceId = default(DeviceId); }
 
     protected virtual void SetDisposing(bool disposing)
     {
@@ -78,7 +78,7 @@ abstract class DisposableBase : IDisposable, IDeviceStatus
 
     protected DisposableBase(DeviceId deviceId)
     {
-        deviceOptions = deviceId;
+        this.deviceId = deviceId;
         Refresh();
     }
 }
