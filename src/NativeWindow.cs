@@ -126,9 +126,9 @@ internal class NativeWindow : IDisposable
     {
         NativeModuleInfo windowClass = new NativeModuleInfo
         {
-            Buffer = Marshal.GetFunctionPointerForDelegate(_wndProc),
-            Pointer = instance,
-            Description = className
+            WindowProc = Marshal.GetFunctionPointerForDelegate(_wndProc),
+            Instance = instance,
+            ClassName = className
         };
         return RegisterClass(ref windowClass);
     }
@@ -223,24 +223,24 @@ internal class NativeWindow : IDisposable
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
     private struct NativeModuleInfo
     {
-        public uint Size;
+        public uint Style;
 
-        public nint Buffer;
+        public nint WindowProc;
 
-        public int Offset;
+        public int ClassExtraBytes;
 
-        public int Count;
+        public int WindowExtraBytes;
 
-        public nint Pointer;
+        public nint Instance;
 
-        public nint Address;
+        public nint Icon;
 
-        public nint Context;
+        public nint Cursor;
 
-        public nint Reserved;
+        public nint Background;
 
-        public string Title;
+        public string MenuName;
 
-        public string Description;
+        public string ClassName;
     }
 }
