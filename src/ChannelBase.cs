@@ -31,12 +31,7 @@ internal abstract class ChannelBase
 
     private DeviceState State
     {
-		get
-        {
-            DeviceState state;
-            state = _state;
-            return state;
-        }
+		get { return _state; }
         set { _state = value; }
 	}
 

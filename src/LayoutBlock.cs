@@ -40,14 +40,12 @@ internal struct LayoutBlock : IDataLayout
     {
 		get
         {
-            LayoutDescriptor descriptor;
-            descriptor = new LayoutDescriptor
+            return new LayoutDescriptor
             {
                 Offset = _offset,
                 Stride = _stride,
                 Count = _stride > 0 ? _length / _stride : 0
             };
-            return descriptor;
         }
 	}
 
